@@ -824,7 +824,7 @@ namespace UnityEngine
                     foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public
                         | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!field.IsNotSerialized && !field.IsInitOnly)
+                        if (!field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false))
                         {
                             field.SetValue(pair.Value, Remap(field.GetValue(pair.Key), map));
                         }
