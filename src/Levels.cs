@@ -58,7 +58,7 @@ namespace CultClicker
 
             var bolt = Sprite("Bolt", prefabs, 32, 256);
             bolt.AddComponent<Animator>().AddState("Strike", Frames(false, "bolt_1", "bolt_2", "bolt_3"));
-            bolt.AddComponent<DecalDecay>().DecayRate = 0.5f;
+            bolt.AddComponent<DecalDecay>().DecayRate = 1f;
             var storm = Add<Storm>("Storm", prefabs);
             storm.gameObject.AddComponent<AudioSource>();
             storm.FaithCost = 30;

@@ -349,7 +349,7 @@ namespace UnityEngine
             get { return center - size * 0.5f; }
         }
 
-        public Vector3 max
+        private Vector3 max
         {
             get { return center + size * 0.5f; }
         }
