@@ -580,6 +580,14 @@ namespace UnityEngine
         {
             return (StateMachineBehaviour)MemberwiseClone();
         }
+
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
+
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
     }
 
     public class Animator : Behaviour
@@ -628,21 +636,19 @@ namespace UnityEngine
             }
             if (m_Current >= 0)
             {
-                Send("OnStateUpdate");
+                foreach (var behaviour in m_States[m_Current].Value)
+                {
+                    behaviour.OnStateUpdate(this, new AnimatorStateInfo(), 0);
+                }
             }
         }
 
         private void Enter(int index)
         {
             m_Current = index;
-            Send("OnStateEnter");
-        }
-
-        private void Send(string message)
-        {
             foreach (var behaviour in m_States[m_Current].Value)
             {
-                PlayerLoop.Call(behaviour, message, this, new AnimatorStateInfo(), 0);
+                behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
             }
         }
     }

@@ -68,6 +68,7 @@ namespace CultClicker.Rituals
                 // If the victim dies in flight, the fireball vanishes without exploding.
                 if (m_Victim == null)
                 {
+                    m_CurrentTargets.Remove(m_Victim);
                     Destroy(gameObject);
                     return;
                 }

@@ -18,7 +18,7 @@ namespace CultClicker.UI
 
         private float m_NextUpdate;
 
-        void OnStateEnter(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
         {
             m_Sprite = animator.gameObject.GetComponent<UISprite>();
             // SpriteFrames must have at least one entry.
@@ -27,7 +27,7 @@ namespace CultClicker.UI
             m_NextUpdate = Time.time + SecondsPerFrame;
         }
 
-        void OnStateUpdate(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
+        public override void OnStateUpdate(Animator animator, AnimatorStateInfo animatorStateInfo, int layerIndex)
         {
             if (Time.time >= m_NextUpdate)
             {
