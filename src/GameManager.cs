@@ -162,9 +162,9 @@ namespace CultClicker
 
         private void SpawnZealot()
         {
-            var temp = NGUITools.AddChild(KillingField, BarracksRitual.gameObject);
+            var zealot = NGUITools.AddChild(KillingField, BarracksRitual.gameObject);
 
-            temp.SendMessage("Activate");
+            zealot.SendMessage("Activate");
         }
 
         private void UpdateTowers()
@@ -194,9 +194,9 @@ namespace CultClicker
                         inRangeEnemies = true;
                         playSound = true;
 
-                        var temp = NGUITools.AddChild(KillingField, ArrowPrefab);
+                        var arrow = NGUITools.AddChild(KillingField, ArrowPrefab);
 
-                        temp.GetComponent<Arrow>().SetTarget(enemy);
+                        arrow.GetComponent<Arrow>().SetTarget(enemy);
                         if (--arrows <= 0)
                         {
                             break;
@@ -250,9 +250,9 @@ namespace CultClicker
                     Faith -= ritual.FaithCost;
                     // The prefab is cloned under KillingField and activated by message, so the
                     // Rituals array entries themselves are never run.
-                    var temp = NGUITools.AddChild(KillingField, ritual.gameObject);
+                    var clone = NGUITools.AddChild(KillingField, ritual.gameObject);
 
-                    temp.SendMessage("Activate");
+                    clone.SendMessage("Activate");
 
                     return true;
                 }
