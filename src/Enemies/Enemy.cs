@@ -42,11 +42,11 @@ namespace CultClicker.Enemies
             if (Health <= 0)
             {
                 // Add in a decal
-                GameObject Corpse = NGUITools.AddChild(base.gameObject.transform.parent.gameObject, corpseDecal);
+                GameObject corpse = NGUITools.AddChild(gameObject.transform.parent.gameObject, corpseDecal);
                 Vector3 pos = transform.localPosition;
                 // Drops the corpse a third of the sprite height: a 90-high sprite lands 30 lower.
                 pos.y -= GetComponent<UISprite>().height / 3;
-                Corpse.transform.localPosition = pos;
+                corpse.transform.localPosition = pos;
 
                 // Add in faith
                 GameManager.Instance.Faith++;
@@ -88,17 +88,17 @@ namespace CultClicker.Enemies
             if (hasReachedCastle)
             {
                 // Create a floating number showing the damage taken.
-                GameObject FloatingNumber =
-                    NGUITools.AddChild(base.transform.parent.gameObject, floatingNumberPrefab);
+                GameObject floatingNumber =
+                    NGUITools.AddChild(transform.parent.gameObject, floatingNumberPrefab);
 
-                FloatingNumber.transform.localPosition =
-                    base.transform.localPosition - new Vector3(0, base.GetComponent<UISprite>().height / 2f, 0);
+                floatingNumber.transform.localPosition =
+                    transform.localPosition - new Vector3(0, GetComponent<UISprite>().height / 2f, 0);
 
                 // Show damage done
-                FloatingNumber.GetComponent<FloatingNumber>().displayedValue = -FollowerDamage;
+                floatingNumber.GetComponent<FloatingNumber>().displayedValue = -FollowerDamage;
 
                 // Activate the floating number
-                FloatingNumber.SendMessage("Activate");
+                floatingNumber.SendMessage("Activate");
 
                 // Each tick at a shrine also costs one health, so an enemy with Health 5 removes 5
                 // * FollowerDamage followers before dying.
