@@ -69,7 +69,7 @@ namespace CultClicker.Enemies
             }
 
             // Update it's health bar;
-            HealthBar.value = (float)Health / (float)m_MaxHealth;
+            HealthBar.value = (float)Health / m_MaxHealth;
 
             // Toggle health bar visibility
             if (Health == m_MaxHealth)

@@ -106,7 +106,7 @@ namespace CultClicker.Rituals
                     // rate.
                     gameObject.transform.localPosition += Speed * (directionVec);
                 }
-                HealthBar.value = (float)Health / (float)m_MaxHealth;
+                HealthBar.value = (float)Health / m_MaxHealth;
                 // The bar is hidden at full health and shown once the zealot has taken damage.
                 if (Health == m_MaxHealth)
                     HealthBar.gameObject.SetActive(false);
